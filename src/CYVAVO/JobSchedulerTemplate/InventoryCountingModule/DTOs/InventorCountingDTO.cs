@@ -250,7 +250,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public BoStatus LineStatus { get; set; }
 
         /// <summary>
-        /// The sync service decides individual versus team from the text form of this value.
+        /// The sync service decides individual versus team from the number of this value.
         /// </summary>
         [JsonProperty("CounterType")]
         [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]

@@ -26,9 +26,9 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
             {
                 var lines = 0;
                 var break2 = false;
-                // The enum is compared through its text, so a CounterType that reads as "12" maps
-                // to individual counters and anything else maps to team counters.
-                var counterType = line.CounterType.ToString() == "12" ? CounterTypeEnum.ctIndividualCounters : CounterTypeEnum.ctTeamCounters;
+                // The enum is compared through its number as text, so a CounterType of 12 maps to
+                // individual counters and anything else maps to team counters.
+                var counterType = line.CounterType.ToString("D") == "12" ? CounterTypeEnum.ctIndividualCounters : CounterTypeEnum.ctTeamCounters;
 
                 if (line.Counted != BoYesNoEnum.tYES)
                 {
