@@ -1,5 +1,7 @@
 using System.Text.RegularExpressions;
+using CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs;
 using CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services;
+using Newtonsoft.Json;
 using SAPbobsCOM;
 
 namespace InventoryCountingModule.Tests
@@ -26,6 +28,17 @@ namespace InventoryCountingModule.Tests
             Assert.Equal(("A1", 1, 1, 4.0), (lineDto.ItemCode, lineDto.LineNumber, lineDto.CounterID, lineDto.CountedQuantity));
             var batch = lineDto.InventoryCountingBatchNumbers!.Single();
             Assert.Equal(("L1", null, new DateTime(2026, 1, 2)), (batch.BatchNumber, batch.ExpiryDate, batch.ManufactureDate));
+        }
+
+        [Fact]
+        public void The_mapped_DTO_round_trips_through_Newtonsoft_with_enum_names()
+        {
+            var dto = new InventoryCountingMappingService().MapInventoryCounting(TestCompany.Document(7, BoStatus.bost_Close))!;
+
+            var json = JsonConvert.SerializeObject(dto);
+
+            Assert.Contains("\"DocumentStatus\":\"bost_Close\"", json);
+            Assert.Equal(CounterTypeEnum.ctIndividualCounters, JsonConvert.DeserializeObject<InventoryCountingDTO>(json)!.InventoryCountingLines![0].CounterType);
         }
 
         [Fact]

@@ -38,6 +38,22 @@ namespace InventoryCountingModule.Tests
         }
 
         [Fact]
+        public void Sync_appends_no_line_when_the_counters_own_line_was_updated()
+        {
+            var document = TestCompany.Document(1);
+            document.IndividualCounters.Clear();
+            var dto = new InventoryCountingDTO
+            {
+                InventoryCountingLines = [new() { ItemCode = "A1", LineNumber = 1, Counted = BoYesNoEnum.tYES, CounterType = CounterTypeEnum.ctIndividualCounters, CounterID = 2, CountedQuantity = 6 }]
+            };
+
+            new InventoryCountingSyncService().Sync(document, dto);
+
+            Assert.Equal(6, Line(document, "A1", 2).CountedQuantity);
+            Assert.Equal(4, document.InventoryCountingLines.Count);
+        }
+
+        [Fact]
         public void Sync_adds_a_batch_unless_number_counter_and_counter_type_all_match()
         {
             var document = TestCompany.Document(1);

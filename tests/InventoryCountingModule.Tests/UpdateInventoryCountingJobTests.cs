@@ -13,7 +13,7 @@ namespace InventoryCountingModule.Tests
         [Fact]
         public async Task RunAsync_applies_the_newest_request_and_files_each_one()
         {
-            using var company = new TestCompany(TestCompany.Document(1), TestCompany.Document(2, BoStatus.bost_Close));
+            using var company = new TestCompany(TestCompany.Document(1), TestCompany.Document(2, BoStatus.bost_Close), TestCompany.Document(3));
             var closedDocument = File.ReadAllText(Path.Combine("Company", "2.json"));
             Directory.CreateDirectory("Requests");
             File.WriteAllText(Path.Combine("Requests", "older_1_12_1.json"), Request(3));
@@ -21,6 +21,8 @@ namespace InventoryCountingModule.Tests
             File.WriteAllText(Path.Combine("Requests", "newer_1_12_1.json"), Request(5));
             File.WriteAllText(Path.Combine("Requests", "closed_2_12_1.json"), Request(9));
             File.WriteAllText(Path.Combine("Requests", "notes.json"), Request(7));
+            File.WriteAllText(Path.Combine("Requests", "malformed_3_12_1.json"), "{\"InventoryCountingLines\":[{\"Counted\":\"maybe\"}]}");
+            File.WriteAllText(Path.Combine("Requests", "unknown_9_12_1.json"), Request(4));
             var services = TestCompany.Services();
             new CYVAVO.JobSchedulerTemplate.InventoryCountingModule.InventoryCountingModule().RegisterServices(services);
             using var scope = services.BuildServiceProvider().CreateScope();
@@ -31,6 +33,8 @@ namespace InventoryCountingModule.Tests
             Assert.True(File.Exists(Path.Combine("Requests", "Done", "newer_1_12_1.json")));
             Assert.True(File.Exists(Path.Combine("Requests", "Error", "closed_2_12_1.json")));
             Assert.True(File.Exists(Path.Combine("Requests", "notes.json")));
+            Assert.True(File.Exists(Path.Combine("Requests", "Error", "malformed_3_12_1.json")));
+            Assert.True(File.Exists(Path.Combine("Requests", "unknown_9_12_1.json")));
             Assert.Empty(Directory.GetFiles(Path.Combine("Requests", "Processing")));
             Assert.Equal(closedDocument, File.ReadAllText(Path.Combine("Company", "2.json")));
             var saved = scope.ServiceProvider.GetRequiredService<DocumentsRepository>().CreateInventoryCountingObject(1);

@@ -122,52 +122,51 @@ namespace seltetor.WebApi
                 var groupDocEntry = group.Key;
                 _logger.LogInformation($"[{runId}] [PROCESS] Processing DocEntry {groupDocEntry} with {group.Count()} file(s)");
 
-                // Load the InventoryCounting object for this DocEntry
-                var inventoryCounting = _documentsRepository.CreateInventoryCountingObject(groupDocEntry);
-
                 // Copy files to processing folder with unique names
                 var copiedFiles = new List<(string originalPath, string processingPath)>();
-                // Files are applied oldest first, so where two files set the same value, the later
-                // file wins.
-                foreach (var file in group.OrderBy(x => x.Created))
-                {
-                    var fileName = Path.GetFileName(file.Path);
-                    // Reads happen from a copy; the original stays in Requests until the save
-                    // result is known.
-                    var processingPath = Path.Combine(_processingFolder, runId + "_" + fileName);
-                    File.Copy(file.Path, processingPath, true);
-                    copiedFiles.Add((file.Path, processingPath));
-                    _logger.LogInformation($"[{runId}] [READ] Loading file {Path.GetFileName(file.Path)} (DocEntry: {file.DocEntry}, CounterId: {file.CounterId}, CounterType: {file.CounterType})");
-
-                    // Deserialize the JSON file to InventoryCountingDTO
-                    var json = await File.ReadAllTextAsync(processingPath);
-                    // Names are matched case-insensitively and the SAP enums go through
-                    // EnumConverter. A "null" document yields null and is passed to Sync as such.
-                    var counting = JsonSerializer.Deserialize<InventoryCountingDTO>(
-                        json,
-                        new JsonSerializerOptions
-                        {
-                            PropertyNamingPolicy = null,
-                            PropertyNameCaseInsensitive = true,
-                            Converters =
-                            {
-                                new EnumConverter<SAPbobsCOM.BoYesNoEnum>(),
-                                new EnumConverter<SAPbobsCOM.CounterTypeEnum>(),
-                                new EnumConverter<SAPbobsCOM.CountingTypeEnum>(),
-                                new EnumConverter<SAPbobsCOM.MultipleCounterRoleEnum>()
-                            }
-                        });
-
-                    // Sync the DTO to the SAP object
-                    _inventoryCountingSyncService.Sync(inventoryCounting, counting);
-                    _logger.LogInformation($"[{runId}] [UPDATE] Updated InventoryCounting object from file (DocEntry: {file.DocEntry}, CounterId: {file.CounterId}, CounterType: {file.CounterType})");
-                }
-
-                // Only the SAP save and file moves are guarded. A load, read, parse or sync
-                // failure above escapes the loop, ends the run, and leaves that group's files in
-                // Requests and their copies in Processing.
+                // A load, read, parse or sync failure is handled as a failed save: this group's
+                // copied files go to Error and the other groups go on.
                 try
                 {
+                    // Load the InventoryCounting object for this DocEntry
+                    var inventoryCounting = _documentsRepository.CreateInventoryCountingObject(groupDocEntry);
+
+                    // Files are applied oldest first, so where two files set the same value, the later
+                    // file wins.
+                    foreach (var file in group.OrderBy(x => x.Created))
+                    {
+                        var fileName = Path.GetFileName(file.Path);
+                        // Reads happen from a copy; the original stays in Requests until the save
+                        // result is known.
+                        var processingPath = Path.Combine(_processingFolder, runId + "_" + fileName);
+                        File.Copy(file.Path, processingPath, true);
+                        copiedFiles.Add((file.Path, processingPath));
+                        _logger.LogInformation($"[{runId}] [READ] Loading file {Path.GetFileName(file.Path)} (DocEntry: {file.DocEntry}, CounterId: {file.CounterId}, CounterType: {file.CounterType})");
+
+                        // Deserialize the JSON file to InventoryCountingDTO
+                        var json = await File.ReadAllTextAsync(processingPath);
+                        // Names are matched case-insensitively and the SAP enums go through
+                        // EnumConverter. A "null" document yields null and is passed to Sync as such.
+                        var counting = JsonSerializer.Deserialize<InventoryCountingDTO>(
+                            json,
+                            new JsonSerializerOptions
+                            {
+                                PropertyNamingPolicy = null,
+                                PropertyNameCaseInsensitive = true,
+                                Converters =
+                                {
+                                    new EnumConverter<SAPbobsCOM.BoYesNoEnum>(),
+                                    new EnumConverter<SAPbobsCOM.CounterTypeEnum>(),
+                                    new EnumConverter<SAPbobsCOM.CountingTypeEnum>(),
+                                    new EnumConverter<SAPbobsCOM.MultipleCounterRoleEnum>()
+                                }
+                            });
+
+                        // Sync the DTO to the SAP object
+                        _inventoryCountingSyncService.Sync(inventoryCounting, counting);
+                        _logger.LogInformation($"[{runId}] [UPDATE] Updated InventoryCounting object from file (DocEntry: {file.DocEntry}, CounterId: {file.CounterId}, CounterType: {file.CounterType})");
+                    }
+
                     _logger.LogInformation($"[{runId}] [SEND] Sending updated InventoryCounting {groupDocEntry} to SAP");
                     // Update the InventoryCounting in SAP
                     _documentsRepository.updateInventoryCounting(inventoryCounting);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SAPbobsCOM;
 using Newtonsoft.Json;
-using CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Helper;
+using Newtonsoft.Json.Converters;
 
 namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
 {
@@ -13,8 +13,8 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
     public class InventoryCountingDTO
     {
         /// <summary>
-        /// JsonProperty is the Newtonsoft attribute, while the EnumConverter used below is a
-        /// System.Text.Json converter.
+        /// JsonProperty and JsonConverter are the Newtonsoft attributes; System.Text.Json, which
+        /// the job and the controller use, ignores them.
         /// </summary>
         [JsonProperty("DocumentEntry")]
         public int DocumentEntry { get; set; }
@@ -32,18 +32,17 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public DateTime CountTime { get; set; }
 
         /// <summary>
-        /// This JsonConverter attribute resolves to the System.Text.Json type, since that is where
-        /// EnumConverter derives from; Newtonsoft.Json is imported as well.
+        /// Newtonsoft reads the enum by name, in any case, or by number and writes it by name.
         /// </summary>
         [JsonProperty("SingleCounterType")]
-        [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public CounterTypeEnum SingleCounterType { get; set; }
 
         [JsonProperty("SingleCounterID")]
         public int SingleCounterID { get; set; }
 
         [JsonProperty("DocumentStatus")]
-        [JsonConverter(typeof(EnumConverter<BoStatus>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public BoStatus DocumentStatus { get; set; }
 
         [JsonProperty("Remarks")]
@@ -65,7 +64,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public string? PeriodIndicator { get; set; }
 
         [JsonProperty("CountingType")]
-        [JsonConverter(typeof(EnumConverter<ValuationMethodTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public ValuationMethodTypeEnum CountingType { get; set; }
 
         [JsonProperty("AttachmentEntry")]
@@ -102,7 +101,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public int CounterID { get; set; }
 
         [JsonProperty("CounterType")]
-        [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public CounterTypeEnum CounterType { get; set; }
 
         [JsonProperty("CounterName")]
@@ -158,7 +157,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public string? ItemDescription { get; set; }
 
         [JsonProperty("Freeze")]
-        [JsonConverter(typeof(EnumConverter<BoYesNoEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public BoYesNoEnum Freeze { get; set; }
 
         [JsonProperty("WarehouseCode")]
@@ -171,7 +170,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public double InWarehouseQuantity { get; set; }
 
         [JsonProperty("Counted")]
-        [JsonConverter(typeof(EnumConverter<BoYesNoEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public BoYesNoEnum Counted { get; set; }
 
         [JsonProperty("UoMCode")]
@@ -209,7 +208,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public int? TargetLine { get; set; }
 
         [JsonProperty("TargetType")]
-        [JsonConverter(typeof(EnumConverter<TargetTypesEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public TargetTypesEnum TargetType { get; set; }
 
         [JsonProperty("TargetReference")]
@@ -246,21 +245,21 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public string? Remarks { get; set; }
 
         [JsonProperty("LineStatus")]
-        [JsonConverter(typeof(EnumConverter<BoStatus>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public BoStatus LineStatus { get; set; }
 
         /// <summary>
         /// The sync service decides individual versus team from the number of this value.
         /// </summary>
         [JsonProperty("CounterType")]
-        [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public CounterTypeEnum CounterType { get; set; }
 
         [JsonProperty("CounterID")]
         public int CounterID { get; set; }
 
         [JsonProperty("MultipleCounterRole")]
-        [JsonConverter(typeof(EnumConverter<InventoryMultipleCounterRoleEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public InventoryMultipleCounterRoleEnum MultipleCounterRole { get; set; }
 
         [JsonProperty("WeightOfRecycledPlastic")]
@@ -311,14 +310,14 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public string? BarCode { get; set; }
 
         [JsonProperty("CounterType")]
-        [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public CounterTypeEnum CounterType { get; set; }
 
         [JsonProperty("CounterID")]
         public int CounterID { get; set; }
 
         [JsonProperty("MultipleCounterRole")]
-        [JsonConverter(typeof(EnumConverter<InventoryMultipleCounterRoleEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public InventoryMultipleCounterRoleEnum MultipleCounterRole { get; set; }
     }
 
@@ -331,14 +330,14 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public int CounterID { get; set; }
 
         [JsonProperty("CounterType")]
-        [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public CounterTypeEnum CounterType { get; set; }
 
         [JsonProperty("InternalSerialNumber")]
         public string? InternalSerialNumber { get; set; }
 
         [JsonProperty("MultipleCounterRole")]
-        [JsonConverter(typeof(EnumConverter<InventoryMultipleCounterRoleEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public InventoryMultipleCounterRoleEnum MultipleCounterRole { get; set; }
 
         [JsonProperty("Quantity")]
@@ -361,7 +360,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public int CounterID { get; set; }
 
         [JsonProperty("CounterType")]
-        [JsonConverter(typeof(EnumConverter<CounterTypeEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public CounterTypeEnum CounterType { get; set; }
 
         /// <summary>
@@ -375,7 +374,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public DateTime? ManufactureDate { get; set; }
 
         [JsonProperty("MultipleCounterRole")]
-        [JsonConverter(typeof(EnumConverter<InventoryMultipleCounterRoleEnum>))]
+        [JsonConverter(typeof(StringEnumConverter))]
         public InventoryMultipleCounterRoleEnum MultipleCounterRole { get; set; }
 
         [JsonProperty("Quantity")]

@@ -48,6 +48,8 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
                     // the same counter and counter type.
                     if (sapLine.CounterID == line.CounterID && sapLine.CounterType == counterType)
                     {
+                        // The counter's own line is updated here, so no line is appended below.
+                        break2 = true;
                         sapLine.CountedQuantity = line.CountedQuantity;
                         if (line.UoMCountedQuantity != null)
                         {
@@ -150,8 +152,8 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
                     continue;
                 }
 
-                // Reached when fewer matching lines than counters were found; a new line is
-                // appended for this DTO line's counter.
+                // Reached when the counter's own line was not found and fewer matching lines than
+                // counters were seen; a new line is appended for this DTO line's counter.
                 doc.InventoryCountingLines.Add();
                 // The newly added line is the last in the collection, so it is fetched by Count -
                 // 1.
