@@ -25,10 +25,9 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
             foreach (var line in dto.InventoryCountingLines)
             {
                 var lines = 0;
-                var break2 = false;
-                // The enum is compared through its number as text, so a CounterType of 12 maps to
-                // individual counters and anything else maps to team counters.
-                var counterType = line.CounterType.ToString("D") == "12" ? CounterTypeEnum.ctIndividualCounters : CounterTypeEnum.ctTeamCounters;
+                var lineHandled = false;
+                // Individual counters stay individual; any other CounterType maps to team counters.
+                var counterType = line.CounterType == CounterTypeEnum.ctIndividualCounters ? CounterTypeEnum.ctIndividualCounters : CounterTypeEnum.ctTeamCounters;
 
                 if (line.Counted != BoYesNoEnum.tYES)
                 {
@@ -49,7 +48,7 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
                     if (sapLine.CounterID == line.CounterID && sapLine.CounterType == counterType)
                     {
                         // The counter's own line is updated here, so no line is appended below.
-                        break2 = true;
+                        lineHandled = true;
                         sapLine.CountedQuantity = line.CountedQuantity;
                         if (line.UoMCountedQuantity != null)
                         {
@@ -62,18 +61,18 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
                         {
                             foreach (var serialNumber in line.InventoryCountingSerialNumbers)
                             {
-                                var isSerialNumberDifferent = false;
+                                var serialNumberExists = false;
                                 for (int j = 0; j < sapLine.InventoryCountingSerialNumbers.Count; j++)
                                 {
                                     var sapSerialNumber = sapLine.InventoryCountingSerialNumbers.Item(j);
                                     if (sapSerialNumber.InternalSerialNumber == serialNumber.InternalSerialNumber)
                                     {
-                                        isSerialNumberDifferent = true;
+                                        serialNumberExists = true;
                                         break;
                                     }
                                 }
 
-                                if (isSerialNumberDifferent)
+                                if (serialNumberExists)
                                 {
                                     continue;
                                 }
@@ -97,18 +96,18 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
                         {
                             foreach (var batchNumber in line.InventoryCountingBatchNumbers)
                             {
-                                var batchNumberDifferent = false;
+                                var batchNumberExists = false;
                                 for (int j = 0; j < sapLine.InventoryCountingBatchNumbers.Count; j++)
                                 {
                                     var sapBatchNumber = sapLine.InventoryCountingBatchNumbers.Item(j);
                                     if (sapBatchNumber.BatchNumber == batchNumber.BatchNumber && sapBatchNumber.CounterID == batchNumber.CounterID && sapBatchNumber.CounterType == counterType)
                                     {
-                                        batchNumberDifferent = true;
+                                        batchNumberExists = true;
                                         break;
                                     }
                                 }
 
-                                if (batchNumberDifferent)
+                                if (batchNumberExists)
                                 {
                                     continue;
                                 }
@@ -142,12 +141,12 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.Services
                     // line counts as handled and the append step below is skipped.
                     if (lines == counters)
                     {
-                        break2 = true;
+                        lineHandled = true;
                         break;
                     }
                 }
 
-                if (break2)
+                if (lineHandled)
                 {
                     continue;
                 }
