@@ -249,7 +249,8 @@ namespace CYVAVO.JobSchedulerTemplate.InventoryCountingModule.DTOs
         public BoStatus LineStatus { get; set; }
 
         /// <summary>
-        /// The sync service decides individual versus team from the number of this value.
+        /// The sync service maps ctIndividualCounters to individual counters and any other value
+        /// to team counters.
         /// </summary>
         [JsonProperty("CounterType")]
         [JsonConverter(typeof(StringEnumConverter))]
